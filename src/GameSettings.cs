@@ -178,7 +178,7 @@ namespace Robo {
             // Converts a linear 0..1 volume to decibels: 1 gives 0 dB, 0.5 gives about -6 dB, and
             // 0 gives -infinity, which the clamp turns into -80 dB (silent). The upper bound of 1
             // dB allows values slightly above 1 through.
-            m_NonBeaudioMixer.SetFloat("NonBeaudioSoundsVolume", Mathf.Clamp(Mathf.Log(inValue) * 20, -80f, 1f));
+            m_NonBeaudioMixer.SetFloat("NonBeaudioSoundsVolume", Mathf.Clamp(Mathf.Log10(inValue) * 20, -80f, 1f));
         }
 
         private void SetMusicVolume(float inValue) {

@@ -1,0 +1,8 @@
+namespace Robo {
+    public enum Quality {
+        Disabled,
+        Low,
+        Medium,
+        High
+    }
+}
