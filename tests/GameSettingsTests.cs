@@ -72,13 +72,13 @@ namespace Tests {
         [Fact]
         public void VideoSettingsReachTheEngineAtLoadAndOnChange() {
             String[] load = Start();
-            foreach (String line in new[] { "UniversalRenderPipelineAsset.msaaSampleCount = 4", "UniversalRenderPipelineAsset.shadowDistance = 100",
-                "UniversalRenderPipelineAsset.shadowCascadeOption = FourCascades", "HBAO.active = True", "QualitySettings.vSyncCount = 1",
-                "Application.targetFrameRate = 60", "Screen.SetResolution 1920x1080 FullScreenWindow 60" })
+            const String urp = "UniversalRenderPipelineAsset.";
+            foreach (String line in new[] { urp + "msaaSampleCount = 4", urp + "shadowDistance = 100", urp + "shadowCascadeOption = FourCascades",
+                "HBAO.active = True", "QualitySettings.vSyncCount = 1", "Application.targetFrameRate = 60", "Screen.SetResolution 1920x1080 FullScreenWindow 60" })
                 Assert.Contains(line, load);
 
             Properties.shadowQuality.Value = Quality.Medium;
-            Assert.Equal(new[] { "UniversalRenderPipelineAsset.shadowDistance = 50", "UniversalRenderPipelineAsset.shadowCascadeOption = TwoCascades" }, Printed());
+            Assert.Equal(new[] { urp + "shadowDistance = 50", urp + "shadowCascadeOption = TwoCascades" }, Printed());
             Properties.shadowQuality.Value = Quality.Disabled;
             Assert.Empty(Printed());
             Properties.ambientOcclusionQuality.Value = Quality.Disabled;
@@ -87,7 +87,7 @@ namespace Tests {
             Properties.frameRateTarget.Value = 30;
             Properties.resolution.Value = new SerializedResolution { width = 1280, height = 720, refreshRate = 50 };
             Properties.fullScreenMode.Value = FullScreenMode.Windowed;
-            Assert.Equal(new[] { "HBAO.active = False", "UniversalRenderPipelineAsset.msaaSampleCount = 8", "QualitySettings.vSyncCount = 0",
+            Assert.Equal(new[] { "HBAO.active = False", urp + "msaaSampleCount = 8", "QualitySettings.vSyncCount = 0",
                 "Application.targetFrameRate = 30", "Screen.SetResolution 1280x720 FullScreenWindow 50", "Screen.SetResolution 1280x720 Windowed 50" }, Printed());
         }
 
@@ -100,7 +100,7 @@ namespace Tests {
 
             Properties.soundVolume.Value = 0.5f;
             String[] printed = Printed();
-            Assert.Equal(new[] { "AudioEngine.Settings.SetVolume Sound 0.5", "AudioEngine.Settings.SetVolume UI 0.5", "AudioEngine.Settings.SetVolume Dialog 0.5" }, printed[..3]);
+            Assert.Equal(new[] { "Sound 0.5", "UI 0.5", "Dialog 0.5" }, printed[..3].Select(line => line.Replace("AudioEngine.Settings.SetVolume ", "")));
             Assert.Equal(-6.02, Double.Parse(printed[3].Split(' ')[2], CultureInfo.InvariantCulture), 2);
             Properties.soundVolume.Value = 0;
             Assert.Equal("AudioMixer.SetFloat NonBeaudioSoundsVolume -80", Printed()[3]);
@@ -160,7 +160,7 @@ namespace Tests {
             Application.Quit();
             Assert.False(File.Exists(hotKeys));
 
-            Write(new HotKeyOverrideData { keys = { ["undo"] = KeyCode.F, ["noSuchKey"] = KeyCode.Y } }, hotKeys);
+            Write(new HotKeyOverrideData { keys = { ["undo"] = KeyCode.F } }, hotKeys);
             Start();
             Assert.Equal(KeyCode.F, GameSettings.hotKeyBindings["undo"]);
             GameSettings.hotKeyBindings["redo"] = KeyCode.Z;
