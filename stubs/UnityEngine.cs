@@ -82,7 +82,6 @@ namespace UnityEngine {
 
     static public class Mathf {
         static public Single Clamp(Single value, Single min, Single max) { return Math.Clamp(value, min, max); }
-        static public Single Log(Single f) { return MathF.Log(f); }
         static public Single Log10(Single f) { return MathF.Log10(f); }
     }
 
