@@ -288,20 +288,20 @@ namespace Robo {
 
         public Boolean SaveHotKeyBindings() {
             if (m_HotKeyBindings != null) {
-                String settingsPath = SteamHotKeysPath;
+                String hotKeysPath = SteamHotKeysPath;
                 try {
                     HotKeyOverrideData data = m_HotKeyBindings.GetOverrides();
                     // A null override set means every hotkey matches its default, so the local
                     // file and any Steam cloud copy are removed instead of writing an empty file.
                     if (data == null) {
-                        if (File.Exists(settingsPath)) {
-                            File.Delete(settingsPath);
+                        if (File.Exists(hotKeysPath)) {
+                            File.Delete(hotKeysPath);
                             if (SteamManager.initialized) {
-                                SteamManager.DeleteFileFromCloud(SteamManager.k_RemoteDataFilesPath + Path.GetFileName(settingsPath));
+                                SteamManager.DeleteFileFromCloud(SteamManager.k_RemoteDataFilesPath + Path.GetFileName(hotKeysPath));
                             }
                         }
                     } else {
-                        Serializer.WriteFile(data, settingsPath, OutputOptions.None, Serializer.Format.Binary);
+                        Serializer.WriteFile(data, hotKeysPath, OutputOptions.None, Serializer.Format.Binary);
                     }
                     // Returns true both when the file was deleted and when there was nothing to
                     // delete.
